@@ -15,7 +15,7 @@ public static class Program
     {
         SceneManager.scenes.Add(() => { scene = RunScene.Build(); });
         SceneManager.LoadScene(0);
-        Console.WriteLine("Commands: left, right, up, down, tilt X, wait N, coin, open, close, scene N, quit");
+        Console.WriteLine("Commands: left, right, up, down, tap, tilt X, wait N, coin, open, close, scene N, quit");
         string line;
         while (!Application.isQuitting && (line = Console.ReadLine()) != null)
         {
@@ -23,7 +23,7 @@ public static class Program
             float number = 0;
             bool hasNumber = words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
             string command = words.Length == 0 ? "" : words[0];
-            if (command == "left" || command == "right" || command == "up" || command == "down")
+            if (command == "left" || command == "right" || command == "up" || command == "down" || command == "tap")
             {
                 RunScene.Swipe(command == "left" ? -100 : command == "right" ? 100 : 0, command == "up" ? 100 : command == "down" ? -100 : 0);
             }

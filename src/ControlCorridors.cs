@@ -85,8 +85,7 @@ public class ControlCorridors : MonoBehaviour
                 if ((nextCorridorAnimInfo.IsName("corridor_Left")) && (PassButton==1))
                 {
                     isPassed = true;
-                    PassedAudio.Play();
-                    // passOnce keeps the pass sound and the alert close to a single time per
+                    // passOnce keeps the pass sound and the alert to a single time per
                     // corridor while the checks run every frame.
                     if (passOnce)
                     {

@@ -35,9 +35,10 @@ public class HungController : MonoBehaviour
         {
             fingerup = true;
             uponpos =Input.mousePosition;
+            PassButton = 0;
 
             // Codes: 1 left, 2 right, 3 up, 4 down. Mostly sideways swipes are left or right,
-            // others up or down; a swipe with no movement keeps the previous code.
+            // others up or down; a tap with no movement gives no code.
             if (uponpos.x < downpos.x)
             {
                 if (Mathf.Abs(downpos.x - uponpos.x)> Mathf.Abs(downpos.y - uponpos.y))

@@ -121,6 +121,9 @@ public class RunTests
         RunScene.Swipe(0, -100);
         Assert.Equal(2, anim.GetInteger("State"));
         Assert.Equal(4, scene.corridors.PassButton);
+        // A tap gives no code, so the slide does not fire again.
+        RunScene.Swipe(0, 0);
+        Assert.Equal(0, anim.GetInteger("State"));
     }
 
     [Fact]
